@@ -89,9 +89,12 @@ public static class Program
 
 		// Half a second to boot, then one action a frame once the last wait is over.
 		int waitFrames = 15;
+		bool acted = false;
 		while (true)
 		{
 			Engine.Step(Frame);
+			if (acted) PrintScreen();
+			acted = false;
 			Thread.Sleep((int)(Frame * 1000));
 			if (waitFrames > 0 && --waitFrames > 0) continue;
 			if (lines.TryTake(out string line))
@@ -99,7 +102,7 @@ public static class Program
 				string[] words = line.Split(' ', 2);
 				if (words[0] == "wait") waitFrames = (int)(float.Parse(words[1], CultureInfo.InvariantCulture) / Frame);
 				else Do(words[0], words.Length > 1 ? words[1] : "");
-				PrintScreen();
+				acted = true;
 			}
 			else if (lines.IsCompleted) break;
 		}

@@ -31,13 +31,13 @@ public static class Game
 		for (int i = 0; i < seconds / Frame; i++) Engine.Step(Frame);
 	}
 
-	/// <summary>Frames until the condition holds, for work that waits on the network.</summary>
+	/// <summary>Frames until the condition holds, up to 100 s of game time; a millisecond each, for the network.</summary>
 	public static void RunUntil(Func<bool> condition)
 	{
-		for (int i = 0; i < 500 && !condition(); i++)
+		for (int i = 0; i < 3000 && !condition(); i++)
 		{
 			Engine.Step(Frame);
-			Thread.Sleep(10);
+			Thread.Sleep(1);
 		}
 	}
 
