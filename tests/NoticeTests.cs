@@ -107,7 +107,7 @@ public class NoticeTests : IDisposable
 	}
 
 	[Theory]
-	[InlineData(500, "[]")]
+	[InlineData(500, "[{\"id\":\"9\",\"text\":\"down\",\"link_url\":\"\",\"image_url\":\"\"}]")]
 	[InlineData(200, "<html>maintenance</html>")]
 	[InlineData(0, "")]
 	public void AnErrorOrABodyThatIsNotJsonShowsNothing(int status, string body)
