@@ -87,7 +87,7 @@ public static class Program
 			lines.CompleteAdding();
 		}) { IsBackground = true }.Start();
 
-		// Half a second to boot, then one action a frame once the last wait is over.
+		// Half a second to boot, then one action a frame once the last wait is over; the screen after each.
 		int waitFrames = 15;
 		bool acted = false;
 		while (true)
@@ -96,13 +96,17 @@ public static class Program
 			if (acted) PrintScreen();
 			acted = false;
 			Thread.Sleep((int)(Frame * 1000));
-			if (waitFrames > 0 && --waitFrames > 0) continue;
+			if (waitFrames > 0)
+			{
+				if (--waitFrames > 0) continue;
+				PrintScreen();
+			}
 			if (lines.TryTake(out string line))
 			{
 				string[] words = line.Split(' ', 2);
 				if (words[0] == "wait") waitFrames = (int)(float.Parse(words[1], CultureInfo.InvariantCulture) / Frame);
 				else Do(words[0], words.Length > 1 ? words[1] : "");
-				acted = true;
+				acted = words[0] != "wait";
 			}
 			else if (lines.IsCompleted) break;
 		}
