@@ -96,11 +96,20 @@ public class ServerNotice : MonoBehaviour {
 		WWW www = new WWW(serverNoticeUrl);
 		yield return www;
 
-		// On a network error or a body that does not look like JSON, the callback gets an empty
-		// array, so CheckServerNotice reports false.
+		// On a network error or a body that is not a JSON list of notices, the callback gets an
+		// empty array, so CheckServerNotice reports false.
 		if (www.error == null && IsJson(www.text) ) 
 		{
-			serverNoticeData[] dataList = JsonMapper.ToObject<serverNoticeData[]>(www.text);
+			serverNoticeData[] dataList;
+			try
+			{
+				dataList = JsonMapper.ToObject<serverNoticeData[]>(www.text);
+			}
+			catch (Exception e)
+			{
+				Debug.Log(e.Message);
+				dataList = new serverNoticeData[ 0 ];
+			}
 			callback(dataList);
 		}
 		else

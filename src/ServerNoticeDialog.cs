@@ -23,7 +23,7 @@ public class ServerNoticeDialog : MonoBehaviour {
     {
         data = _data;
         // 画像が指定されている場合は画像付きのテキストを表示し、テキストのみの表示は隠す
-        if (data.image_url != string.Empty) {
+        if (!string.IsNullOrEmpty (data.image_url)) {
             bodyTextWithImage.text = data.text;
             bodyTextWithImage.gameObject.SetActive (true);
             bodyTextOnly.gameObject.SetActive (false);
@@ -60,9 +60,10 @@ public class ServerNoticeDialog : MonoBehaviour {
             WWW www = new WWW(imageUrl);
             yield return www;
             // On a failed download the image keeps whatever texture it had.
-            if(www.error == null && www.texture != null )
+            Texture2D texture = www.error == null ? www.textureNonReadable : null;
+            if( texture != null )
             {
-                rawImage.texture = www.textureNonReadable;
+                rawImage.texture = texture;
             }
         }
     }

@@ -106,11 +106,23 @@ public class NoticeTests : IDisposable
 		Assert.Null(Dialog);
 	}
 
+	[Fact]
+	public void ANoticeWithoutAnImageFieldIsShownTextOnly()
+	{
+		Serve(200, "[{\"id\":\"3\",\"text\":\"plain\",\"link_url\":\"\"}]");
+		Launch();
+		WaitForCheck();
+		Assert.Equal("plain", Dialog.bodyTextOnly.text);
+		Assert.False(Dialog.bodyTextWithImage.gameObject.activeInHierarchy);
+		Assert.False(Dialog.rawImage.gameObject.activeInHierarchy);
+	}
+
 	[Theory]
 	[InlineData(500, "[{\"id\":\"9\",\"text\":\"down\",\"link_url\":\"\",\"image_url\":\"\"}]")]
 	[InlineData(200, "<html>maintenance</html>")]
+	[InlineData(200, "{\"notices\":[]}")]
 	[InlineData(0, "")]
-	public void AnErrorOrABodyThatIsNotJsonShowsNothing(int status, string body)
+	public void AnErrorOrABodyThatIsNotANoticeListShowsNothing(int status, string body)
 	{
 		if (status == 0) server.Stop();
 		else Serve(status, body);
