@@ -27,7 +27,7 @@ public class StringMasterManager : MasterManager
     /// <summary>
     /// Order used by ChangeCurrentLangName when cycling languages.
     /// </summary>
-    private string[] LNAG_NAME_LIST = new string[] { "en","ja","ko", "tc", "sc" };
+    private string[] LANG_NAME_LIST = new string[] { "en","ja","ko", "tc", "sc" };
 
     void Awake()
     {
@@ -109,9 +109,9 @@ public class StringMasterManager : MasterManager
     public void ChangeCurrentLangName()
     {
         int nowIndex = 0;
-        for (int i = 0; i < LNAG_NAME_LIST.Length; i++)
+        for (int i = 0; i < LANG_NAME_LIST.Length; i++)
         {
-            if (currentLangName == LNAG_NAME_LIST[i])
+            if (currentLangName == LANG_NAME_LIST[i])
             {
                 nowIndex = i;
                 break;
@@ -119,7 +119,7 @@ public class StringMasterManager : MasterManager
         }
 
         // Wraps from the last entry back to the first; an unknown current name moves to index 1.
-        if (nowIndex >= LNAG_NAME_LIST.Length - 1)
+        if (nowIndex >= LANG_NAME_LIST.Length - 1)
         {
             nowIndex = 0;
         }
@@ -128,7 +128,7 @@ public class StringMasterManager : MasterManager
             nowIndex++;
         }
 
-        currentLangName = LNAG_NAME_LIST[nowIndex];
+        currentLangName = LANG_NAME_LIST[nowIndex];
         // Only set on PlayerPrefs here, not flushed with Save.
         SetSaveLangName(currentLangName);
     }
