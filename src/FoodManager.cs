@@ -26,12 +26,12 @@ public class FoodManager : MonoBehaviour {
 
 	void Update () {
 		// ペットの口が餌に届いたら食べ終わる.
-		GameObject mousePosObj = GameObject.Find ("mouse_pos");
-		if (mousePosObj == null) {
+		GameObject mouthPosObj = GameObject.Find ("mouse_pos");
+		if (mouthPosObj == null) {
 			return;
 		}
 		foreach (GameObject food in foodObjList) {
-			if (Vector2.Distance (food.transform.position, mousePosObj.transform.position) <= 0.1f) {
+			if (Vector2.Distance (food.transform.position, mouthPosObj.transform.position) <= 0.1f) {
 				foodObjList.Remove (food);
 				Destroy (food);
 				GameObject.FindObjectOfType<Player> ().FoodEatEnd ();

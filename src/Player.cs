@@ -20,8 +20,8 @@ public class Player : MonoBehaviour {
 
 	private FoodManager foodManager;
 
-	// 餌がない場合に向かう場所.
-	private GameObject mousePosObj;
+	// 口の位置の目印.
+	private GameObject mouthPosObj;
 
 	// 目標座標.
 	private Vector3 goalPos;
@@ -278,7 +278,7 @@ public class Player : MonoBehaviour {
         {
             // Distance is measured from the mouth marker, not the pet's centre. A tmpLength of 0
             // means no food checked yet.
-            length = Vector2.Distance(food.transform.position, mousePosObj.transform.position);
+            length = Vector2.Distance(food.transform.position, mouthPosObj.transform.position);
             if (tmpLength == 0 || tmpLength > length)
             {
                 tmpLength = length;
@@ -310,14 +310,14 @@ public class Player : MonoBehaviour {
 		// 口の位置合わせ.
 		float xOffset = 0;
 		if (isFlip) {
-			xOffset = (transform.position.x - mousePosObj.transform.position.x);
+			xOffset = (transform.position.x - mouthPosObj.transform.position.x);
 		} else {
-			xOffset = (transform.position.x - mousePosObj.transform.position.x);
+			xOffset = (transform.position.x - mouthPosObj.transform.position.x);
 		}
 
 		// Offsets the goal by the pet-to-mouth gap so the mouth, not the centre, lands on the
 		// food.
-		float yOffset = (transform.position.y - mousePosObj.transform.position.y);
+		float yOffset = (transform.position.y - mouthPosObj.transform.position.y);
 
 		goalPos = new Vector3 (goalPos.x + xOffset, goalPos.y + yOffset, goalPos.z);
 	}
@@ -524,7 +524,7 @@ public class Player : MonoBehaviour {
 	public void SetPlayerGraphic()
 	{
 		// The mouth marker is looked up by name; StartMoveToFood needs it set.
-		mousePosObj = GameObject.Find("mouse_pos");
+		mouthPosObj = GameObject.Find("mouse_pos");
 	}
 
 	/// <summary>
