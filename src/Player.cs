@@ -136,8 +136,7 @@ public class Player : MonoBehaviour {
         // Tap moves use the food speed, not the wander speed.
         if (isMoveToTapPos)
         {
-            float speed = foodMoveSpeed;
-            transform.position = Vector2.MoveTowards(transform.position, goalPos, speed * Time.deltaTime);
+            transform.position = Vector2.MoveTowards(transform.position, goalPos, foodMoveSpeed * Time.deltaTime);
             if (Vector2.Distance(transform.position, goalPos) <= 0.1f)
             {
                 isMoveToTapPos = false;
@@ -208,10 +207,6 @@ public class Player : MonoBehaviour {
 		float x;
 		float y;
 
-
-        //スプライトの大きさ取得
-        Vector3 spriteSize = transform.localScale;
-        float spriteY = spriteSize.y * 1.0f / 2.0f;
 
         // 移動先決定ループ.
         int loopCount = 0;

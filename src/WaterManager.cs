@@ -71,7 +71,7 @@ public class WaterManager : MonoBehaviour {
             for( int i =0 ; i < count ; i ++ )
             {
                 Vector2 pos = new Vector2( UnityEngine.Random.Range( -3.0f, 3.0f ), UnityEngine.Random.Range( -4.0f, 2.0f ) );
-				GameObject obj = Instantiate (sitPrefab, pos, transform.rotation) as GameObject;
+				GameObject obj = Instantiate (sitPrefab, pos, transform.rotation);
                 //サイズ調整
                 obj.transform.eulerAngles += new Vector3(0, 0, UnityEngine.Random.Range(-180.0f, 180.0f));
                 obj.transform.localScale += new Vector3(UnityEngine.Random.Range(-0.25f, 0.25f), UnityEngine.Random.Range(-0.25f, 0.25f));
@@ -190,18 +190,15 @@ public class WaterManager : MonoBehaviour {
 
 	private double _getDeathWaterQualitySeconds () {
         double _SECONDS_1_WEEK = 604800; // 86400 * 7
-        double val = _SECONDS_1_WEEK;
-		return val;
+		return _SECONDS_1_WEEK;
 	}
 
 
     // 水の状態が半分になるまでの残り秒数を取得する
     public double getHalfWaterQualitySeconds()
     {
-        double a = _getDeathWaterQualitySeconds() * 0.5;
         // Negative once half the week has passed.
-        double b = a - _getPassedSecFromLastWaterChangeDate();
-        return b;
+        return _getDeathWaterQualitySeconds() * 0.5 - _getPassedSecFromLastWaterChangeDate();
 
     }
 
@@ -209,9 +206,7 @@ public class WaterManager : MonoBehaviour {
     public double getNearDeathWaterQualitySeconds()
     {
         // 85% of a week used leaves 15% quality.
-        double a = _getDeathWaterQualitySeconds() * 0.85;
-        double b = a - _getPassedSecFromLastWaterChangeDate();
-        return b;
+        return _getDeathWaterQualitySeconds() * 0.85 - _getPassedSecFromLastWaterChangeDate();
     }
 
     public void reset()
